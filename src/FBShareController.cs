@@ -2,8 +2,6 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
-public delegate void FB_SHARE_CALLBACK();
-public delegate void FB_SHARE_TAKE_SCREENSHOT_CALLBACK(Texture2D tex);
 
 public class FBShareController : MonoBehaviour {
 

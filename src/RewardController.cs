@@ -3,9 +3,6 @@ using System;
 using System.Collections;
 using SimpleJSON;
 using UnityEngine.UI;
-public delegate void REWARD_SHOW_CALLBACK();
-public delegate void REWARD_HIDE_CALLBACK();
-public delegate void REWARD_CLAIM_CALLBACK(int coins);
 
 /// <summary>
 /// Timed coin reward panel. The reward status, coin amount, remaining time and a save timestamp are

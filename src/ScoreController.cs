@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
-public delegate void SCORE_EVENT_CALLBACK();
 
 /// <summary>
 /// Score board that holds per-item controllers keyed by item type, runs event callbacks, and

@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 
-public delegate void SHOWHIDE_CALLBACK();
 
 public class ShowHideController : MonoBehaviour {
 
