@@ -11,6 +11,7 @@ public class FBHolder : MonoBehaviour {
 
 	void Start () {
 		Soomla.Profile.SoomlaProfile.Initialize();
+		StartCoroutine(CheckStatus());
 	}
 	
 	private IEnumerator CheckStatus() {
