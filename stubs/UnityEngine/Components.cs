@@ -46,7 +46,6 @@ namespace UnityEngine
 
 		public bool GetBool(string name) { return bools.TryGetValue(name, out bool value) && value; }
 		public void SetBool(string name, bool value) { bools[name] = value; }
-		public void SetTrigger(string name) { bools[name] = true; }
 
 		/// <summary>Host only: after seconds of game time in state, the animator moves to next.</summary>
 		public void SetFollowUp(string stateName, string next, float seconds) { followUps[stateName] = new KeyValuePair<string, float>(next, seconds); }
@@ -110,15 +109,11 @@ namespace UnityEngine
 
 	public class Sprite : Object
 	{
-		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
-
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect }; }
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite(); }
 	}
 
 	public class CanvasGroup : Component
 	{
-		public float alpha = 1f;
 		public bool interactable = true;
 		public bool blocksRaycasts = true;
 	}

@@ -38,8 +38,6 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original) { return Clone.Copy((GameObject)original, null); }
 
-		public static T Instantiate<T>(T original) where T : Object { return (T)(Object)Clone.Copy((GameObject)(Object)original, null); }
-
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
 			return Clone.Copy((GameObject)original, t => { t.position = position; t.rotation = rotation; });
@@ -105,14 +103,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public T GetComponentInChildren<T>()
-		{
-			T found = GetComponent<T>();
-			for (int i = 0; found == null && i < transform.childCount; i++)
-				found = transform.GetChild(i).gameObject.GetComponentInChildren<T>();
-			return found;
-		}
-
 		public static GameObject Find(string name)
 		{
 			foreach (GameObject o in EngineHost.objects)
@@ -149,16 +139,9 @@ namespace UnityEngine
 		/// <summary>Runs the routine at once up to its first yield, then each frame as Unity does.</summary>
 		public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartRoutine(this, routine); }
 
-		public void StopAllCoroutines() { EngineHost.routines.ForEach(r => { if (r.owner == this) r.done = true; }); }
-
 		public void InvokeRepeating(string methodName, float time, float repeatRate)
 		{
 			EngineHost.invokes.Add(new EngineHost.Invocation { owner = this, method = methodName, at = Time.now + time, rate = repeatRate });
-		}
-
-		public void Invoke(string methodName, float time)
-		{
-			EngineHost.invokes.Add(new EngineHost.Invocation { owner = this, method = methodName, at = Time.now + time, rate = -1 });
 		}
 
 		public void CancelInvoke(string methodName)
@@ -205,7 +188,6 @@ namespace UnityEngine
 			set { localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
 		}
 
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale); } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
@@ -224,8 +206,6 @@ namespace UnityEngine
 			Vector3 r = Quaternion.Inverse(localRotation) * (p - localPosition);
 			return new Vector3(r.x / localScale.x, r.y / localScale.y, r.z / localScale.z);
 		}
-
-		public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
 
 		public void Translate(Vector3 translation) { position += rotation * translation; }
 		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
@@ -307,7 +287,7 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in t.GetFields(Fields))
 				{
-					bool serialized = f.IsPublic && !f.IsNotSerialized || f.IsDefined(typeof(SerializeField), false);
+					bool serialized = f.IsPublic && !f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsDefined(typeof(SerializeField), false);
 					if (engineType || serialized && Serializable(f.FieldType))
 						f.SetValue(copy, Remap(f.GetValue(source), map));
 				}
@@ -319,7 +299,7 @@ namespace UnityEngine
 			if (t.IsArray) return Serializable(t.GetElementType());
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
 			return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)
-				|| t.IsValueType && t.Namespace == "UnityEngine" || t.IsClass && t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t) && !t.IsGenericType;
+				|| t.IsValueType && t.Namespace == "UnityEngine" || t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t) && !t.IsGenericType;
 		}
 
 		static object Remap(object value, Dictionary<Object, Object> map)

@@ -12,10 +12,7 @@ namespace UnityEngine
 
         public Vector2(float x, float y) { this.x = x; this.y = y; }
 
-        public static Vector2 zero { get { return new Vector2(0f, 0f); } }
-        public static Vector2 one { get { return new Vector2(1f, 1f); } }
 
-        public override string ToString() { return string.Format("({0:F1}, {1:F1})", x, y); }
     }
 
     [Serializable]
@@ -28,11 +25,8 @@ namespace UnityEngine
         public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
         public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
         public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
-        public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
         public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
-        public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
         public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
-        public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
 
         public void Set(float newX, float newY, float newZ) { x = newX; y = newY; z = newZ; }
         public float this[int index] { get { return index == 0 ? x : index == 1 ? y : z; } }
@@ -47,19 +41,12 @@ namespace UnityEngine
             return m > 1e-5f ? value / m : zero;
         }
 
-        public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
         public static float SqrMagnitude(Vector3 vector) { return vector.sqrMagnitude; }
         public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
 
         public static Vector3 Cross(Vector3 a, Vector3 b)
         {
             return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
-        }
-
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
         }
 
         public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
@@ -78,7 +65,6 @@ namespace UnityEngine
         public bool Equals(Vector3 other) { return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z); }
         public override bool Equals(object other) { return other is Vector3 && Equals((Vector3)other); }
         public override int GetHashCode() { return HashCode.Combine(x, y, z); }
-        public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z); }
     }
 
     [Serializable]
@@ -212,12 +198,6 @@ namespace UnityEngine
                 a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
         }
 
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
-            return d > 1f - 1e-6f ? 0f : (float)(Math.Acos(d) * 2.0 * (180.0 / Math.PI));
-        }
-
         public static Quaternion operator *(Quaternion a, Quaternion b)
         {
             return new Quaternion(
@@ -234,14 +214,12 @@ namespace UnityEngine
             return v + q.w * t + Vector3.Cross(u, t);
         }
 
-        public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
     }
 
     public static class Mathf
     {
         public const float PI = (float)Math.PI;
         public const float Deg2Rad = PI / 180f;
-        public const float Rad2Deg = 180f / PI;
 
         public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
         public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
@@ -261,23 +239,6 @@ namespace UnityEngine
         public static int Min(int a, int b) { return a < b ? a : b; }
         public static float Max(float a, float b) { return a > b ? a : b; }
         public static int Max(int a, int b) { return a > b ? a : b; }
-        public static float Sin(float f) { return (float)Math.Sin(f); }
-        public static float Cos(float f) { return (float)Math.Cos(f); }
-        public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
-        public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
-        public static float Round(float f) { return (float)Math.Round(f); } // halves to even, as Unity
-        public static float Floor(float f) { return (float)Math.Floor(f); }
-
-        public static bool Approximately(float a, float b)
-        {
-            return Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8f);
-        }
-
-        public static float MoveTowards(float current, float target, float maxDelta)
-        {
-            if (Math.Abs(target - current) <= maxDelta) return target;
-            return current + Sign(target - current) * maxDelta;
-        }
     }
 
     [Serializable]
@@ -289,13 +250,8 @@ namespace UnityEngine
         public Color(float r, float g, float b) : this(r, g, b, 1f) { }
 
         public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
-        public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
-        public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
         public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
         public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
-        public static Color yellow { get { return new Color(1f, 0.92156863f, 0.015686275f, 1f); } }
-        public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
-        public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
 
         public static Color Lerp(Color a, Color b, float t)
         {
@@ -303,7 +259,6 @@ namespace UnityEngine
             return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
         }
 
-        public override string ToString() { return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
     }
 
     [Serializable]
@@ -316,7 +271,6 @@ namespace UnityEngine
             this.x = x; this.y = y; this.width = width; this.height = height;
         }
 
-        public override string ToString() { return string.Format("(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height); }
     }
 
     [Serializable]
@@ -344,7 +298,6 @@ namespace UnityEngine
             return lo.x <= ohi.x && hi.x >= olo.x && lo.y <= ohi.y && hi.y >= olo.y && lo.z <= ohi.z && hi.z >= olo.z;
         }
 
-        public override string ToString() { return string.Format("Center: {0}, Extents: {1}", m_Center, m_Extents); }
     }
 
     // The points p with Dot(normal, p) + distance == 0; the normal's side is positive.
@@ -366,19 +319,6 @@ namespace UnityEngine
         public float distance { get { return m_Distance; } set { m_Distance = value; } }
 
         public float GetDistanceToPoint(Vector3 point) { return Vector3.Dot(m_Normal, point) + m_Distance; }
-    }
-
-    [Serializable]
-    public struct Ray
-    {
-        Vector3 m_Origin, m_Direction;
-
-        public Ray(Vector3 origin, Vector3 direction) { m_Origin = origin; m_Direction = direction.normalized; }
-
-        public Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
-        public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
-
-        public Vector3 GetPoint(float distance) { return m_Origin + m_Direction * distance; }
     }
 
     public static class GeometryUtility

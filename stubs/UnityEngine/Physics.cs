@@ -31,12 +31,10 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public bool isKinematic;
-		public bool useGravity = true;
-		public float mass = 1f;
 		public Vector3 velocity = Vector3.zero;
 
 		public void MovePosition(Vector3 position) { transform.position = position; }
-		public void AddForce(Vector3 force) { velocity += force * (Time.deltaTime / mass); }
+		public void AddForce(Vector3 force) { velocity += force * Time.deltaTime; }
 	}
 
 	public class Collision
@@ -64,14 +62,6 @@ namespace UnityEngine
 		public static implicit operator int(LayerMask mask) { return mask.value; }
 		public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
 		public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? names[layer] ?? "" : ""; }
-		public static int NameToLayer(string layerName) { return System.Array.IndexOf(names, layerName); }
-
-		public static int GetMask(params string[] layerNames)
-		{
-			int mask = 0;
-			foreach (string n in layerNames) if (NameToLayer(n) >= 0) mask |= 1 << NameToLayer(n);
-			return mask;
-		}
 	}
 
 	public static class Physics

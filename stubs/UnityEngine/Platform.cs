@@ -35,7 +35,6 @@ namespace UnityEngine
 		}
 
 		public static int targetFrameRate = -1;
-		public static int loadedLevel { get { return EngineHost.Scene; } }
 
 		/// <summary>Loads the scene at the end of the frame.</summary>
 		public static AsyncOperation LoadLevelAsync(int index)
@@ -117,7 +116,6 @@ namespace UnityEngine
 
 		public string text { get; private set; } = "";
 		public string error { get; private set; }
-		public bool isDone { get { return true; } }
 
 		public WWW(string url)
 		{
@@ -138,7 +136,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { EngineHost.Log.WriteLine(message); }
-		public static void LogWarning(object message) { EngineHost.Log.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { EngineHost.Log.WriteLine("Error: " + message); }
 		public static void DrawRay(Vector3 start, Vector3 direction, Color color) { }
 	}
