@@ -96,8 +96,7 @@ public class RewardWindowController : MonoBehaviour
         // This label stays until the first tick, one second later, writes the countdown.
         rewardTimerText.text = "NEXT REWARD";
 
-        // If a tick has already run, the existing countdown keeps going with the values stored
-        // above.
+        // If the countdown is already running, it keeps going with the values stored above.
         StartTimer();
 
         timeToRewardOkCallback = callback;
@@ -140,9 +139,11 @@ public class RewardWindowController : MonoBehaviour
 
     void StartTimer()
     {
-        // timeRunning is set by the first tick, not here.
         if (!timeRunning)
+        {
             InvokeRepeating("TimeToReward", 1.0f, 1.0f);
+            timeRunning = true;
+        }
     }
 
     void CancelTimer()

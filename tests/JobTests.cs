@@ -146,10 +146,11 @@ public class JobTests : GameTest
 		Wait(0.1f);
 		Assert.Equal("ShowTimeToReward", StateOf("RewardWindow"));
 		Assert.Equal("NEXT REWARD", TextOf("RewardTimerText"));
-		Wait(1);
-		Assert.Equal("NEXT REWARD\n<color=yellow>0:1:29</color>", TextOf("RewardTimerText"));
+		// Opened before the first tick, the window keeps one countdown, a second a tick.
 		Run("call RewardButton ShowReward");
 		Assert.Equal("ShowRewardWindow", StateOf("RewardButton"));
+		Wait(1);
+		Assert.Equal("NEXT REWARD\n<color=yellow>0:1:29</color>", TextOf("RewardTimerText"));
 		Wait(10);
 		Assert.Equal("NEXT REWARD\n<color=yellow>0:1:19</color>", TextOf("RewardTimerText"));
 
