@@ -95,6 +95,7 @@ public abstract class GameTest : IDisposable
 	protected static GameController Game { get { return Find<GameController>(); } }
 	protected static GameObject Player { get { return Game.GetPlayer(); } }
 	protected static GameState State { get { return GameController.GetGameState(); } }
+	protected static int Hud(UIElement element) { return Find<UIController>().GetElementCount(element); }
 
 	/// <summary>Loads the game scene and waits for the count to reach "Go".</summary>
 	protected static void StartGame()

@@ -12,7 +12,6 @@ public class JobTests : GameTest
 	static AudioSource Sound(GameObject o, string clip) { return Sounds(clip).Single(s => s.gameObject == o); }
 	static AudioSource[] Sounds(string clip) { return UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(s => s.clip != null && s.clip.name == clip).ToArray(); }
 	static bool Holds<T>(Component section) { return section.transform.Cast<Transform>().Any(t => t.GetComponent<T>() != null); }
-	static int Hud(UIElement element) { return Find<UIController>().GetElementCount(element); }
 	static Vector3 CameraPosition { get { return GameObject.FindGameObjectWithTag("MainCamera").transform.position; } }
 
 	static List<CivilianVehicleController> NearTraffic()

@@ -8,7 +8,6 @@ using Xunit;
 
 public class RuleTests : GameTest
 {
-	static int Hud(UIElement element) { return Find<UIController>().GetElementCount(element); }
 
 	[Fact]
 	public void ScoreIntervalAddsSpeedSquaredAndNearMissPoints()
