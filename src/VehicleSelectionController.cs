@@ -992,6 +992,7 @@ public class VehicleSelectionController : MonoBehaviour {
 								}
 								tmp [CollectibleType.Shield] = shieldCount;
 								this.playerData.SetCollectibleCount (tmp);
+								this.shieldCount = shieldCount;
 				}
 
 				/// <summary>
@@ -1004,6 +1005,7 @@ public class VehicleSelectionController : MonoBehaviour {
 								}
 								tmp [CollectibleType.Exploder] = exploderCount;
 								this.playerData.SetCollectibleCount (tmp);
+								this.exploderCount = exploderCount;
 				}
 
 				private void SavePlayerData(){
