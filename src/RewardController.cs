@@ -101,7 +101,7 @@ public class RewardController : MonoBehaviour {
 
 					int rewardIndex=0;
 					// If no entry has the wanted type, the loop leaves rewardIndex equal to Count,
-					// and the reads below use that index.
+					// and the reads below fail on that index, which the catch shows as not available.
 					for(;rewardIndex<rewardsJSON.Count;rewardIndex++)
 					{
 						if(rewardsJSON[rewardIndex][JSON_REWARD_TYPE].Value==JSON_REWARD_TYPE_VALUE)
@@ -126,7 +126,7 @@ public class RewardController : MonoBehaviour {
 						SetCurrentDisplay(CurrentDisplay.RewardNotAvailable);
 					}
 				}
-				catch(UnityException e)
+				catch(Exception e)
 				{
 					Debug.LogError("Error occured while parsing Offers list JSON:"+e);
 					SetCurrentDisplay(CurrentDisplay.RewardNotAvailable);
@@ -204,9 +204,9 @@ public class RewardController : MonoBehaviour {
 		int skipSeconds=RewardTimeElapse();
 		if(PlayerPrefs.GetInt(REWARD_STATUS_STR)==(int)RewardStatus.Pending)
 		{
-			// Zero covers both "no timestamp saved" and "the stored time has already run out", so
-			// either case offers the claim straight away.
-			if(skipSeconds<=0){
+			// A negative value covers both "no timestamp saved" and "the stored time has already run
+			// out", so either case offers the claim straight away; no time passed carries on.
+			if(skipSeconds<0){
 				days=hours=minutes=seconds=0;
 				SetCurrentDisplay(CurrentDisplay.ClaimReward);
 			}else{
@@ -313,12 +313,12 @@ public class RewardController : MonoBehaviour {
 
 	/// <summary>
 	/// Returns the seconds elapsed since the last save when that is less than the remaining reward
-	/// time, and 0 when there is no saved timestamp or the time has run out.
+	/// time, and -1 when there is no saved timestamp or the time has run out.
 	/// </summary>
 	int RewardTimeElapse()
 	{
 		if(!PlayerPrefs.HasKey(REWARD_EPOCH_STR))
-			return 0;
+			return -1;
 		int timeElapsed=CurrentEPOCH()-PlayerPrefs.GetInt(REWARD_EPOCH_STR);
 		// Example: 1 day, 2 hours, 3 minutes, 4 seconds gives 86400 + 7200 + 180 + 4 = 93784
 		// seconds.
@@ -327,7 +327,7 @@ public class RewardController : MonoBehaviour {
 		int skip=timeElapsed-rewardSeconds;
 		if(skip<0)
 			return timeElapsed;
-		return 0;
+		return -1;
 	}
 
 	/// <summary>
