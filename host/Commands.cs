@@ -20,6 +20,7 @@ public static class Commands
 			{
 				case "wait": EngineHost.Run(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
 				case "call": Call(words[1], words[2], words.Length > 3 ? string.Join(" ", words.Skip(3)) : null, output); break;
+				case "type": Type(words[1], string.Join(" ", words.Skip(2)), output); break;
 				case "key": EngineHost.PressKey(Key(words[1])); EngineHost.Frame(); break;
 				case "hold": EngineHost.HoldKey(Key(words[1])); break;
 				case "release": EngineHost.ReleaseKey(Key(words[1])); break;
@@ -35,28 +36,39 @@ public static class Commands
 
 	static KeyCode Key(string name) { return (KeyCode)Enum.Parse(typeof(KeyCode), name, true); }
 
-	/// <summary>A tap on a button wired to the handler: the first component on the active object
-	/// that has a public method of that name taking the argument given, or none.</summary>
+	/// <summary>A tap on a button wired to the handler METHOD of a component on OBJECT, if a player
+	/// can tap that button now; a toggle first takes the value it is tapped to.</summary>
 	static void Call(string objectName, string methodName, string arg, TextWriter output)
 	{
-		GameObject target = GameObject.Find(objectName);
-		if (target == null)
-		{
-			output.WriteLine("error: no active object " + objectName);
-			return;
-		}
+		Tap tap = Tappable(objectName, methodName);
 		int count = arg == null ? 0 : 1;
-		foreach (MonoBehaviour component in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(c => c.gameObject == target))
+		MethodInfo method = tap == null ? null : tap.target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+			.FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == count && !m.IsGenericMethod);
+		if (method == null)
 		{
-			MethodInfo method = component.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-				.FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == count && !m.IsGenericMethod);
-			if (method == null) continue;
-			object[] args = count == 0 ? null : new[] { Parse(arg, method.GetParameters()[0].ParameterType) };
-			try { method.Invoke(component, args); }
-			catch (TargetInvocationException e) { output.WriteLine("error: " + objectName + "." + methodName + ": " + e.InnerException); }
+			output.WriteLine("error: no button to tap now for " + objectName + "." + methodName + (count == 0 ? "()" : "(arg)"));
 			return;
 		}
-		output.WriteLine("error: no method " + methodName + (count == 0 ? "()" : "(arg)") + " on " + objectName);
+		object[] args = count == 0 ? null : new[] { Parse(arg, method.GetParameters()[0].ParameterType) };
+		Toggle toggle = tap.GetComponent<Toggle>();
+		if (toggle != null && args != null && args[0] is bool on) toggle.isOn = on;
+		try { method.Invoke(tap.target, args); }
+		catch (TargetInvocationException e) { output.WriteLine("error: " + objectName + "." + methodName + ": " + e.InnerException); }
+	}
+
+	/// <summary>A wiring of the handler on OBJECT (a text box's own, for a null handler) that can be tapped now.</summary>
+	static Tap Tappable(string objectName, string methodName)
+	{
+		return UnityEngine.Object.FindObjectsOfType<Tap>().FirstOrDefault(t => t.method == methodName &&
+			(methodName == null ? t.gameObject : t.target.gameObject).name == objectName && t.CanTap());
+	}
+
+	/// <summary>Types the text into the text box OBJECT, if a player can reach it now.</summary>
+	static void Type(string objectName, string text, TextWriter output)
+	{
+		Tap box = Tappable(objectName, null);
+		if (box == null) output.WriteLine("error: no text box to type in now: " + objectName);
+		else box.GetComponent<InputField>().text = text;
 	}
 
 	static object Parse(string arg, Type type)

@@ -23,6 +23,8 @@ public static partial class Scenes
 		// The on-screen UI: counts and buttons are made before the controller that sets them.
 		GameObject ui = Obj("UI");
 		Animator uiAnimator = Anim(ui);
+		uiAnimator.Play("ShowUI");
+		ShownBy(ui, uiAnimator, "ShowUI");
 		TextCountController coins = Counter("Coins", ui);
 		ButtonBlink left = Obj("LeftArrow", ui).AddComponent<ButtonBlink>();
 		ButtonBlink right = Obj("RightArrow", ui).AddComponent<ButtonBlink>();
@@ -30,11 +32,14 @@ public static partial class Scenes
 		right.gameObject.AddComponent<Text>().text = ">";
 		VehicleSelectionButton arrows = Add<VehicleSelectionButton>(Obj("VehicleSelectionButton", ui),
 			"leftButton", left, "rightButton", right);
+		Wire(left.gameObject, arrows, "OnLeftButtonPressed");
+		Wire(right.gameObject, arrows, "OnRightButtonPressed");
 
 		GameObject buy = Obj("Buy", ui);
-		Anim(buy);
-		buy.AddComponent<Button>();
+		Animator buyAnimator = Anim(buy);
 		VehiclePurchaseController purchase = Add<VehiclePurchaseController>(buy, "showBuyStr", "ShowBuy", "showScoreStr", "ShowScore");
+		Wire(buy, purchase, "OnPurchaseButtonPressed");
+		ShownBy(buy, buyAnimator, "ShowBuy");
 		purchase.coinsText = Label("Price", buy);
 		purchase.scoreText = Label("BestScore", buy);
 		GameObject go = Obj("Go", ui);
@@ -47,10 +52,12 @@ public static partial class Scenes
 		Soomla.Store.Example.CoinsPurchaseController store = NewStore();
 		ChartboostExample ads = Obj("Chartboost").AddComponent<ChartboostExample>();
 
-		Add<VehicleSelectionController>(Obj("VehicleSelection"),
+		VehicleSelectionController selection = Add<VehicleSelectionController>(Obj("VehicleSelection"),
 			"chartboost", ads, "vehicleScale", 0f, "levelLoader", loader, "vehiclesList", vehicles,
 			"vehicleSelectionButton", arrows, "vehiclePurchaseController", purchase, "menuController", menus,
 			"coinsPurchaseController", store, "coinsText", coins, "goButton", go,
 			"uiAnimator", uiAnimator, "showUIStr", "ShowUI", "hideUIStr", "HideUI");
+		Wire(go, selection, "OnGoButtonSelected");
+		Buttons(ui, selection, "OnBackButtonSelected", "OnStoreButtonSelected");
 	}
 }

@@ -52,6 +52,8 @@ public static partial class Scenes
 				element.AddComponent<Text>().text = type == UIElement.LeftArrowButton ? "<" : ">";
 			if (type == UIElement.ClosePoints || type == UIElement.TooClosePoints) Anim(element);
 			UIElementController controller = Add<UIElementController>(element, "elementType", type);
+			if (type == UIElement.LeftArrowButton || type == UIElement.RightArrowButton) Wire(element, controller, "OnPressed", "OnReleased");
+			if (type == UIElement.Exploder || type == UIElement.Pause) Wire(element, controller, "OnPressed");
 			if (type != UIElement.LeftArrowButton && type != UIElement.RightArrowButton && type != UIElement.Pause)
 				Set(controller, "countsText", Label(type + "Count", element));
 			elements.Add(controller);
@@ -61,6 +63,7 @@ public static partial class Scenes
 		UIController ui = Add<UIController>(uiObject, "elements", elements);
 
 		PauseMenu pause = NewMenu<PauseMenu>("PauseMenu");
+		Buttons(pause.gameObject, pause, "OnResumeSelected", "OnStoreSelected", "OnEndGameSelected");
 		CoinConverterMenu converter = NewCoinConverterMenu();
 		PurchaseCoinsMenu coinBags = NewPurchaseCoinsMenu();
 		MenuController menus = Add<MenuController>(Obj("MenuController"),
@@ -72,18 +75,22 @@ public static partial class Scenes
 		fb.goLoggedIn = Label("SignedIn", fbObject, "LIKE  INVITE  SIGN OUT").gameObject;
 		fb.goNotLoggedIn = Label("SignIn", fbObject, "SIGN IN").gameObject;
 		fb.goLoggedIn.SetActive(false);
+		Wire(fb.goNotLoggedIn, fb, "SignIn");
+		Buttons(fb.goLoggedIn, fb, "FBLike", "FBInvite", "SignOut");
 		GameObject shareObject = Obj("FBShare");
-		Anim(shareObject);
+		ShownBy(shareObject, Anim(shareObject), "ShowFBShare");
 		GameObject message = Obj("PostMessage", shareObject);
 		InputField input = message.AddComponent<InputField>();
 		input.placeholder = Label("Placeholder", message, "Beat my score on the road!");
 		FBShareController share = Add<FBShareController>(shareObject, "fbHolder", fb, "showStr", "ShowFBShare",
 			"hideStr", "HideFBShare", "postImage", Obj("PostImage", shareObject).AddComponent<Image>(), "postMessage", input);
+		Buttons(shareObject, share, "OnPostSelected", "OnCancelSelected");
+		Add<Tap>(message, "target", input);
 
 		// The score board: its items, then the ScoreController, which GameController registers with.
 		GameObject board = Obj("ScoreBoard");
 		board.tag = ScoreController.TAG;
-		Anim(board);
+		ShownBy(board, Anim(board), "OpenDelayed", "OpenImmediate");
 		List<GameObject> items = new List<GameObject>();
 		foreach (ScoreItemType type in Enum.GetValues(typeof(ScoreItemType)))
 		{
@@ -91,7 +98,7 @@ public static partial class Scenes
 			ScoreItemController controller = Add<ScoreItemController>(item, "scoreItemType", type);
 			if (type <= ScoreItemType.Exploder) Set(controller, "multiplesText", Label(type + "Multiple", item));
 			if (type == ScoreItemType.VehicleImage) Set(controller, "iconImage", item.AddComponent<Image>());
-			else if (type == ScoreItemType.PlayAgain || type == ScoreItemType.EndGame) item.AddComponent<Button>();
+			else if (type == ScoreItemType.PlayAgain || type == ScoreItemType.EndGame) Wire(item, controller, "OnReleased");
 			else Set(controller, "countsText", Label(type + "Value", item));
 			items.Add(item);
 		}
@@ -102,6 +109,7 @@ public static partial class Scenes
 		ScoreController scores = Add<ScoreController>(board, "siObjectList", items, "highScore", newHighScore,
 			"fbShareButton", shareButton, "fbShareController", share, "stateOpenDelayedStr", "OpenDelayed",
 			"stateOpenImmediateStr", "OpenImmediate", "stateCloseStr", "Close");
+		Wire(shareButton, scores, "OnShareSelected");
 		foreach (VehicleName name in Enum.GetValues(typeof(VehicleName)))
 		{
 			Sprite sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));

@@ -64,6 +64,7 @@ public class JobTests : GameTest
 		Load(1);
 		AudioSource music = GameObject.Find("LevelLoader").GetComponent<AudioSource>();
 		Run("wait 1", "call MainMenu OnSound false", "wait 1.2");
+		Assert.Contains("SoundToggle toggle=off", Show());
 		Assert.False(music.isPlaying);
 		Assert.True(DataManager.LoadOptionsData());
 		Assert.False(DataManager.GetOptionsData().GetSound());
@@ -153,14 +154,19 @@ public class JobTests : GameTest
 		Wait(10);
 		Assert.Equal("NEXT REWARD\n<color=yellow>0:1:19</color>", TextOf("RewardTimerText"));
 
-		// The next start, 30 s later: the countdown goes on less the time away.
-		EngineHost.Shutdown();
-		PlayerPrefs.SetInt("RewardEpoch", PlayerPrefs.GetInt("RewardEpoch") - 30);
-		Restart();
-		Load(1);
-		Wait(1.05f);
-		string left = Regex.Match(TextOf("RewardTimerText"), @"0:0:(\d+)<").Groups[1].Value;
-		Assert.Contains(left, new[] { "48", "47" }); // 79 s left, less 30 s away (31 if a clock second turned), less a tick
+		// The next start at once, then 30 s later: the countdown goes on less the time away and a tick
+		// (a second more if a clock second turned).
+		foreach (int away in new[] { 0, 30 })
+		{
+			int left = SecondsLeft();
+			EngineHost.Shutdown();
+			PlayerPrefs.SetInt("RewardEpoch", PlayerPrefs.GetInt("RewardEpoch") - away);
+			Restart();
+			Load(1);
+			Assert.Equal("ShowTimeToReward", StateOf("RewardWindow"));
+			Wait(1.05f);
+			Assert.InRange(left - SecondsLeft(), away + 1, away + 2);
+		}
 
 		Run("call RewardButton ShowReward", "wait 49.5");
 		Assert.Equal("ShowClaimReward", StateOf("RewardWindow"));
@@ -171,6 +177,12 @@ public class JobTests : GameTest
 		Assert.Equal(100, SavedCount(CollectibleType.Coin));
 		Assert.Equal("ShowTimeToReward", StateOf("RewardWindow"));
 		Assert.Equal("NEXT REWARD", TextOf("RewardTimerText"));
+	}
+
+	static int SecondsLeft()
+	{
+		Match left = Regex.Match(TextOf("RewardTimerText"), @"0:(\d+):(\d+)<");
+		return int.Parse(left.Groups[1].Value) * 60 + int.Parse(left.Groups[2].Value);
 	}
 
 	[Fact]
@@ -260,29 +272,35 @@ public class JobTests : GameTest
 	[Fact]
 	public void StoreCoinConverter()
 	{
-		SavePlayer(250);
+		SavePlayer(350);
 		Load(2);
 		Run("call VehicleSelection OnStoreButtonSelected", "wait 0.5");
 		Assert.True(IsOpen("CoinConverterMenu"));
 		Assert.Equal("HideUI", StateOf("UI"));
-		Assert.Equal("250", TextOf("ConverterCoins"));
+		Assert.Equal("350", TextOf("ConverterCoins"));
 		Assert.Equal("100", TextOf("ConverterShieldPackPrice"));
 		Run("call CoinConverterMenu OnShieldSelected", "wait 0.5");
-		Assert.Equal("150", TextOf("ConverterCoins"));
+		Assert.Equal("250", TextOf("ConverterCoins"));
 		Assert.Equal("5", TextOf("ConverterShield"));
-		Assert.Equal(150, SavedCount(CollectibleType.Coin));
+		Assert.Equal(250, SavedCount(CollectibleType.Coin));
 		Assert.Equal(5, SavedCount(CollectibleType.Shield));
 		Run("call CoinConverterMenu OnExploderSelected", "wait 0.5");
-		Assert.Equal("0", TextOf("ConverterCoins"));
+		Assert.Equal("100", TextOf("ConverterCoins"));
 		Assert.Equal("3", TextOf("ConverterExploder"));
 		Assert.Equal(3, SavedCount(CollectibleType.Exploder));
+		Run("call CoinConverterMenu OnOkSelected");
+		Assert.False(IsOpen("CoinConverterMenu"));
+		Assert.Equal("ShowUI", StateOf("UI"));
+		// Reopened on the same visit, the store holds the pack bought, and the next one adds to it.
+		Run("call VehicleSelection OnStoreButtonSelected", "wait 0.5");
+		Assert.Equal("5", TextOf("ConverterShield"));
+		Run("call CoinConverterMenu OnShieldSelected", "wait 0.5");
+		Assert.Equal("10", TextOf("ConverterShield"));
+		Assert.Equal(10, SavedCount(CollectibleType.Shield));
 		Run("call CoinConverterMenu OnShieldSelected");
 		Assert.True(IsOpen("PurchaseCoinsMenu"));
 		Run("call PurchaseCoinsMenu OnOkSelected");
 		Assert.True(IsOpen("CoinConverterMenu"));
-		Run("call CoinConverterMenu OnOkSelected");
-		Assert.False(IsOpen("CoinConverterMenu"));
-		Assert.Equal("ShowUI", StateOf("UI"));
 
 		// In the game, from the pause menu; OK goes back to it.
 		SavePlayer(150, 5, 3);

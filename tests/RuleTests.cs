@@ -135,6 +135,56 @@ public class RuleTests : GameTest
 		Assert.Contains("<color=yellow>100</color>", TextOf("RewardClaimText"));
 	}
 
+	[Fact]
+	public void ABadRewardListShowsNotAvailable()
+	{
+		string path = System.IO.Path.Combine(Data, "rewards.json");
+		Scenes.RewardUrl = new Uri(path).AbsoluteUri;
+		foreach (string list in new[] { "not a list", "[{\"type\":\"DAILY_REWARD\",\"coins\":\"100\",\"available\":\"true\"}]" })
+		{
+			System.IO.File.WriteAllText(path, list);
+			Load(1);
+			Wait(0.1f);
+			Assert.Equal("ShowRewardNotAvailable", StateOf("RewardWindow"));
+		}
+	}
+
+	/// <summary>A typed tap that no button a player can tap now is wired to: an error, and nothing changes.</summary>
+	static void Refused(string command)
+	{
+		System.IO.StringWriter output = new System.IO.StringWriter();
+		Commands.Run(command, output);
+		Assert.StartsWith("error:", output.ToString());
+	}
+
+	[Fact]
+	public void TapsThatGuardPurchasesAreRefused()
+	{
+		// A vehicle bought cannot be charged again; one not owned cannot be played; coins come only from billing.
+		SavePlayer(500);
+		Load(2);
+		for (int i = 0; i < 5; i++) Run("call VehicleSelectionButton OnRightButtonPressed");
+		Run("call Buy OnPurchaseButtonPressed");
+		Refused("call Buy OnPurchaseButtonPressed");
+		Refused("call VehicleSelection CoinsPurchaseSucceededCallback 50000");
+		Run("call VehicleSelectionButton OnRightButtonPressed");
+		Refused("call VehicleSelection OnGoButtonSelected");
+		Wait(1.2f);
+		Assert.Equal(2, EngineHost.Scene);
+		Assert.Equal(200, SavedCount(CollectibleType.Coin));
+
+		// A reward claimed once cannot be claimed again from the countdown's panel.
+		WriteRewards("0", "0", "0", "1");
+		Load(1);
+		Run("call RewardButton ShowReward", "wait 2.1", "call RewardWindow OnClaimRewardSelected");
+		WriteRewards("0", "0", "1", "30");
+		Run("call RewardWindow OnClaimSuccessSelected", "wait 0.1", "call RewardButton ShowReward");
+		Assert.Equal("ShowTimeToReward", StateOf("RewardWindow"));
+		Refused("call RewardWindow OnClaimRewardSelected");
+		Refused("call RewardWindow OnClaimSuccessSelected");
+		Assert.Equal(300, SavedCount(CollectibleType.Coin));
+	}
+
 	static GameObject Section(int points, int most)
 	{
 		GameObject section = new GameObject("Section"), spawns = new GameObject("Spawns");
