@@ -89,9 +89,9 @@ public static class DataManager {
 		if(File.Exists(Application.persistentDataPath + "/" + playerDataStr)){
 			Debug.Log ("Loading " + playerDataStr +" from "+ Application.persistentDataPath);
 			BinaryFormatter bf = new BinaryFormatter();
-			FileStream saveFile = File.Open(Application.persistentDataPath + "/" + playerDataStr, FileMode.Open);
-			playerData = (PlayerData)bf.Deserialize(saveFile);
-			saveFile.Close();
+			using (FileStream saveFile = File.Open(Application.persistentDataPath + "/" + playerDataStr, FileMode.Open)){
+				playerData = (PlayerData)bf.Deserialize(saveFile);
+			}
 			return true;
 		}	
 		else{
@@ -109,9 +109,9 @@ public static class DataManager {
 		if(File.Exists(Application.persistentDataPath + "/" + vehicleDataStr)){
 			Debug.Log ("Loading " + vehicleDataStr +" from "+ Application.persistentDataPath);
 			BinaryFormatter bf = new BinaryFormatter();
-			FileStream saveFile = File.Open(Application.persistentDataPath + "/" + vehicleDataStr, FileMode.Open);
-			vehicleData = (VehicleData)bf.Deserialize(saveFile);
-			saveFile.Close();
+			using (FileStream saveFile = File.Open(Application.persistentDataPath + "/" + vehicleDataStr, FileMode.Open)){
+				vehicleData = (VehicleData)bf.Deserialize(saveFile);
+			}
 			return true;
 		}
 		else {
@@ -129,9 +129,9 @@ public static class DataManager {
 		if(File.Exists(Application.persistentDataPath + "/" + optionsDataStr)){
 			Debug.Log ("Loading " + optionsDataStr +" from "+ Application.persistentDataPath);
 			BinaryFormatter bf = new BinaryFormatter();
-			FileStream saveFile = File.Open(Application.persistentDataPath + "/" + optionsDataStr, FileMode.Open);
-			optionsData = (OptionsData)bf.Deserialize(saveFile);
-			saveFile.Close();
+			using (FileStream saveFile = File.Open(Application.persistentDataPath + "/" + optionsDataStr, FileMode.Open)){
+				optionsData = (OptionsData)bf.Deserialize(saveFile);
+			}
 			return true;
 		}
 		else {

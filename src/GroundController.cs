@@ -89,6 +89,8 @@ public class GroundController : MonoBehaviour
 
 		groundsCount = 0;
 		sequenceCount = 0;
+		collectibleSpawner.UpdateSequence(sequenceCount);
+		vehicleSpawner.UpdateSequence(sequenceCount);
 		mainGround = new GameObject().transform;
 		Vector3 position = Vector3.zero;
 		int lastIndex = 0;
@@ -167,9 +169,9 @@ public class GroundController : MonoBehaviour
 			collectibleSpawner.SpawnObjects(newGround);
 		UpdateSequenceCount();
 
-		// Limits span from the rear edge of the current section to the front edge of the last one
-		// along z.
-		float limitMin = GetCurrentGround().position.z - GetCurrentGround().GetComponent<Ground>().GetRoadCollider().bounds.size.z * 0.5f;
+		// Limits span from the rear edge of the next section, current once the recycled one is
+		// gone at the end of the frame, to the front edge of the last one along z.
+		float limitMin = GetNextGround().position.z - GetNextGround().GetComponent<Ground>().GetRoadCollider().bounds.size.z * 0.5f;
 		float limitMax = GetLastGround().position.z + GetLastGround().GetComponent<Ground>().GetRoadCollider().bounds.size.z * 0.5f;
 		limits = new Vector2(limitMin, limitMax);
 	}

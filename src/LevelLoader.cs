@@ -23,6 +23,7 @@ public class LevelLoader : MonoBehaviour
 	[SerializeField] string showStr, loadingStr, hideStr;
 	[SerializeField] bool playBGM = false;
 	float BGMVolume = 1f;
+	int fadeDirection;
 
 	public void PlayBGM(bool enable)
 	{
@@ -105,7 +106,9 @@ public class LevelLoader : MonoBehaviour
 		// out.
 		if (!playBGM)
 			yield break;
-		while (true)
+		// A later fade the other way takes over, and this one ends.
+		fadeDirection = value;
+		while (fadeDirection == value)
 		{
 			// Moves 0.025 per frame, so a full fade between 0 and 1 takes 40 frames.
 			bgmAs.volume = bgmAs.volume + value * 0.025f;

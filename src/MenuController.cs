@@ -28,11 +28,11 @@ public class MenuController : MonoBehaviour
 				return;
 			}
 
-			currentMenu = menuList[menuId];
+			Menu startMenu = menuList[menuId];
 
-			if (currentMenu != null)
+			if (startMenu != null)
 			{
-				ShowMenu(currentMenu);
+				ShowMenu(startMenu);
 			}
 		}
 	}

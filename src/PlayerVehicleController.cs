@@ -310,6 +310,10 @@ public class PlayerVehicleController : MonoBehaviour
                 {
                     engineStartAudioSource.Stop();
                 }
+                if (!engineRunningAudioSource.isPlaying)
+                {
+                    engineRunningAudioSource.Play();
+                }
                 VehicleSounds(true);
 			break;
 		}
@@ -502,8 +506,8 @@ public class PlayerVehicleController : MonoBehaviour
 
 	private void ShiftSpeed(int shift) {
         // The last slot in speedShiftInSeconds is never passed, so the number of shifts is Count -
-        // 1; each adds speedStep to nextSpeed.
-        if (timeElapsed > speedShiftInSeconds[speedPointer] && speedPointer != speedShiftInSeconds.Count - 1)
+        // 1; each adds speedStep to nextSpeed. An empty list gives no shifts.
+        if (speedPointer < speedShiftInSeconds.Count - 1 && timeElapsed > speedShiftInSeconds[speedPointer])
         {
             speedPointer += shift;
             nextSpeed += (shift * speedStep);

@@ -76,7 +76,7 @@ public class ScoreItemController : MonoBehaviour
 
     public bool IsDisabled()
     {
-        return gameObject.activeSelf;
+        return !gameObject.activeSelf;
     }
 
     public int GetCount()

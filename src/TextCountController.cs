@@ -86,7 +86,7 @@ public class TextCountController : MonoBehaviour {
 	/// </summary>
 	/// <returns><c>true</c> if this instance is disabled; otherwise, <c>false</c>.</returns>
 	public bool IsDisabled(){
-        return gameObject.activeSelf;
+        return !gameObject.activeSelf;
 	}
 
 	/// <summary>

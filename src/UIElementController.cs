@@ -232,7 +232,7 @@ public class UIElementController : MonoBehaviour {
 	/// </summary>
 	/// <returns><c>true</c> if this instance is disabled; otherwise, <c>false</c>.</returns>
 	public bool IsDisabled(){
-		return button.interactable;
+		return !button.interactable;
 	}
 
 	/// <summary>

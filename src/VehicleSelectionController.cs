@@ -254,9 +254,18 @@ public class VehicleSelectionController : MonoBehaviour {
 												vehicleData = DataManager.GetVehicleData ();
 												// Saved dictionaries replace the defaults wholesale.
 												// A vehicle added to the list after the last save
-												// therefore has no status or score entry.
+												// gets the defaults below, as if there were no data.
 												this.vehiclePurchaseStatus = vehicleData.GetVehiclePurchaseStatus ();
 												this.vehicleScores = vehicleData.GetVehicleScores ();
+												foreach (GameObject go in this.vehiclesList) {
+																VehicleName name = go.GetComponent<Vehicle> ().GetVehicleName ();
+																if (!this.vehiclePurchaseStatus.ContainsKey (name)) {
+																				this.vehiclePurchaseStatus.Add (name, name == this.settings.DefaultVehicle);
+																}
+																if (!this.vehicleScores.ContainsKey (name)) {
+																				this.vehicleScores.Add (name, 0);
+																}
+												}
 												SetSelectedVehicle (vehicleData.GetSelectedVehicle ());
 								} else {
 											
@@ -495,7 +504,7 @@ public class VehicleSelectionController : MonoBehaviour {
 							}
 
 							// Unity reports the Android back button as KeyCode.Escape.
-							if (Input.GetKey (KeyCode.Escape)) {
+							if (Input.GetKeyDown (KeyCode.Escape)) {
 											//back button
 											OnBackButtonSelected ();
 							}
@@ -1020,9 +1029,9 @@ public class VehicleSelectionController : MonoBehaviour {
 
 				/// <summary>
 				/// Rebuilds the whole vehicle record from vehiclesList on every save. Every listed
-				/// vehicle needs an entry in both vehiclePurchaseStatus and vehicleScores, because
-				/// the indexer throws KeyNotFoundException otherwise. A vehicle must also be on
-				/// show to supply the selected name.
+				/// vehicle needs an entry in both vehiclePurchaseStatus and vehicleScores, which
+				/// LoadVehicleData gives it. A vehicle must also be on show to supply the selected
+				/// name.
 				/// </summary>
 				private void SaveVehicleData(){
 

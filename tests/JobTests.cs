@@ -21,10 +21,11 @@ public class JobTests : GameTest
 			.SelectMany(s => s.Cast<Transform>()).Select(t => t.GetComponent<CivilianVehicleController>()).Where(c => c != null).ToList();
 	}
 
+	/// <summary>Saved vehicle data as an older version wrote it, before the Truck was listed.</summary>
 	static void SaveVehicles(VehicleName selected, params VehicleName[] owned)
 	{
 		VehicleData data = new VehicleData();
-		data.SetVehicleDetailsList(Enum.GetValues(typeof(VehicleName)).Cast<VehicleName>()
+		data.SetVehicleDetailsList(Enum.GetValues(typeof(VehicleName)).Cast<VehicleName>().Where(v => v != VehicleName.Truck)
 			.Select(v => new VehicleData.VehicleDetails(v, owned.Contains(v), v == VehicleName.BlueCar ? 120 : 0)).ToList());
 		data.SetSelectedVehicle(selected);
 		DataManager.SetVehicleData(data);
@@ -97,7 +98,7 @@ public class JobTests : GameTest
 		Wait(4);
 		Assert.True(Sound(Player, "SFX/engine_start").isPlaying);
 		Wait(9);
-		Assert.True(Sound(Player, "SFX/engine_running").volume > 0.5f);
+		Assert.True(Sound(Player, "SFX/engine_running").isPlaying && Sound(Player, "SFX/engine_running").volume > 0.5f);
 		Assert.True(Game.GetComponent<AudioSource>().volume > 0f);
 		Assert.All(Sounds("SFX/traffic"), s => Assert.True(s.enabled));
 		Assert.Contains(Sounds("SFX/road"), s => s.enabled);
@@ -257,6 +258,7 @@ public class JobTests : GameTest
 			"call VehicleSelection OnGoButtonSelected");
 		Assert.Equal("Show", StateOf("LevelLoader"));
 		Assert.Equal(VehicleName.Bus, SavedVehicles().GetSelectedVehicle());
+		Assert.False(SavedVehicles().GetVehiclePurchaseStatus()[VehicleName.Truck]);
 		Wait(1.2f);
 		Assert.Equal(3, EngineHost.Scene);
 		Assert.Equal(VehicleName.Bus, Player.GetComponent<Vehicle>().GetVehicleName());

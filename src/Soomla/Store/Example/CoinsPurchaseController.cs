@@ -57,9 +57,16 @@ namespace Soomla.Store.Example {
 		}
 		void Awake() { SoomlaAwake(); }
 		void Start() { SoomlaStart(); }
+		void OnDestroy() {
+			StoreEvents.OnSoomlaStoreInitialized -= onSoomlaStoreInitialized;
+			StoreEvents.OnMarketItemsRefreshFinished -= onMarketItemsRefreshFinished;
+			StoreEvents.OnCurrencyBalanceChanged -= onCurrencyBalanceChanged;
+		}
 	
 		public void RegisterPurchaseCoinsCallback(PURCHASE_COINS_SUCCEEDED_CALLBACK callback){
-			this.purchaseCoinsCallbacks = new List<PURCHASE_COINS_SUCCEEDED_CALLBACK> ();
+			if (this.purchaseCoinsCallbacks == null) {
+				this.purchaseCoinsCallbacks = new List<PURCHASE_COINS_SUCCEEDED_CALLBACK> ();
+			}
 			this.purchaseCoinsCallbacks.Add (callback);
 		}
 	
@@ -73,7 +80,7 @@ namespace Soomla.Store.Example {
 	    }
 	    	    
 	    public void onCurrencyBalanceChanged (VirtualCurrency virtualCurrency, int balance, int amountAdded) {
-	        if (purchaseCoinsCallbacks != null) {
+	        if (purchaseCoinsCallbacks != null && amountAdded > 0) {
 	        	foreach(PURCHASE_COINS_SUCCEEDED_CALLBACK callback in purchaseCoinsCallbacks) {
 	        		UnityEngine.Debug.Log("Purchased! calling callbacks!");
 	            	callback(amountAdded);
