@@ -309,10 +309,10 @@ public class PlayerVehicleController : MonoBehaviour
                 if (vehicleStarted)
                 {
                     engineStartAudioSource.Stop();
-                }
-                if (!engineRunningAudioSource.isPlaying)
-                {
-                    engineRunningAudioSource.Play();
+                    if (!engineRunningAudioSource.isPlaying)
+                    {
+                        engineRunningAudioSource.Play();
+                    }
                 }
                 VehicleSounds(true);
 			break;

@@ -86,6 +86,7 @@ public class JobTests : GameTest
 		Wait(4);
 		Assert.False(Sound(Player, "SFX/engine_start").isPlaying);
 		Wait(9);
+		Assert.False(Sound(Player, "SFX/engine_running").isPlaying);
 		Assert.Equal(0f, Sound(Player, "SFX/engine_running").volume);
 		Assert.Equal(0f, Game.GetComponent<AudioSource>().volume);
 		Assert.NotEmpty(Sounds("SFX/traffic"));
