@@ -297,6 +297,7 @@ public class JobTests : GameTest
 		// Reopened on the same visit, the store holds the pack bought, and the next one adds to it.
 		Run("call VehicleSelection OnStoreButtonSelected", "wait 0.5");
 		Assert.Equal("5", TextOf("ConverterShield"));
+		Assert.Equal("3", TextOf("ConverterExploder"));
 		Run("call CoinConverterMenu OnShieldSelected", "wait 0.5");
 		Assert.Equal("10", TextOf("ConverterShield"));
 		Assert.Equal(10, SavedCount(CollectibleType.Shield));
