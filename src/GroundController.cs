@@ -93,7 +93,6 @@ public class GroundController : MonoBehaviour
 		vehicleSpawner.UpdateSequence(sequenceCount);
 		mainGround = new GameObject().transform;
 		Vector3 position = Vector3.zero;
-		int lastIndex = 0;
 		int newIndex = 0;
 		// Each new section is placed half of the previous road length plus half of its own ahead,
 		// so sections touch end to end.
@@ -109,7 +108,6 @@ public class GroundController : MonoBehaviour
 			}
 			ground.transform.parent = mainGround;
 			position = ground.transform.position;
-			lastIndex = newIndex;
 		}
 	}
 

@@ -21,7 +21,6 @@ public abstract class Menu : MonoBehaviour {
   public virtual void Awake () {
     animator = GetComponent<Animator> ();
     canvasGroup = GetComponent<CanvasGroup> ();
-    var rectTransform = GetComponent<RectTransform> ();
 	}
 	
 	public virtual void Start () {

@@ -123,7 +123,7 @@ public class PlayerVehicleController : MonoBehaviour
         // else runs.
         gameController = GameObject.FindGameObjectWithTag("GameController").GetComponent<GameController>();
         this.settings = new Settings();
-        rigidBody = (Rigidbody)transform.GetComponent<Rigidbody>();
+        rigidBody = transform.GetComponent<Rigidbody>();
         // Audio sources are made here, before Start, because Start calls UpdateEngineSound, which
         // reads engineRunningAudioSource.
         LoadAudios();
@@ -559,7 +559,6 @@ public class PlayerVehicleController : MonoBehaviour
 			{
 				Debug.Log ("player vehicle collided with:" + LayerMask.LayerToName (collision.gameObject.layer));
                 GameController.SetGameState(GameState.GameOver);
-                Transform transform = this.transform;
                 transform.gameObject.SetActive (false);
 				GameObject boxModelDuplicate = Instantiate (boxModel, transform.position, transform.rotation) as GameObject;
 

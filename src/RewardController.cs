@@ -307,8 +307,7 @@ public class RewardController : MonoBehaviour {
 	{
 		DateTime epochStartDate=new DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
 		// Whole seconds since 1970 UTC, stored as a 32-bit int.
-		int timeSpan=(int)(DateTime.UtcNow-epochStartDate).TotalSeconds;
-		return timeSpan;
+		return (int)(DateTime.UtcNow-epochStartDate).TotalSeconds;
 	}
 
 	/// <summary>

@@ -235,8 +235,6 @@ namespace UnityEngine
 		}
 	}
 
-	public class RectTransform : Transform { }
-
 	/// <summary>Copies a whole hierarchy for Instantiate: every component with its field values, and
 	/// references into the copied hierarchy pointed at the copies.</summary>
 	static class Clone
