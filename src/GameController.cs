@@ -5,7 +5,8 @@ using Soomla.Store;
 
 public class GameController : MonoBehaviour
 {
-	public const string TAG = "GameController"; [SerializeField]
+	public const string TAG = "GameController";
+	[SerializeField]
 	private ChartboostExample chartboost;
 	private Platform platform;
 	private CameraController cameraController;
@@ -665,24 +666,23 @@ public class GameController : MonoBehaviour
 
     public void RegisterMenuCallbacks()
     {
-        menuController.RegisterMenuOptionCallback(MenuType.PauseMenu ,0, new MENU_SELECTION_CALLBACK(OnPauseMenuResumeSelected));
-        menuController.RegisterMenuOptionCallback(MenuType.PauseMenu ,1, new MENU_SELECTION_CALLBACK(OnPauseMenuStoreSelected));
-        menuController.RegisterMenuOptionCallback(MenuType.PauseMenu ,2, new MENU_SELECTION_CALLBACK(OnPauseMenuEndGameSelected));
+        menuController.RegisterMenuOptionCallback(MenuType.PauseMenu, (int)PauseMenuOptions.Resume, new MENU_SELECTION_CALLBACK(OnPauseMenuResumeSelected));
+        menuController.RegisterMenuOptionCallback(MenuType.PauseMenu, (int)PauseMenuOptions.Store, new MENU_SELECTION_CALLBACK(OnPauseMenuStoreSelected));
+        menuController.RegisterMenuOptionCallback(MenuType.PauseMenu, (int)PauseMenuOptions.EndGame, new MENU_SELECTION_CALLBACK(OnPauseMenuEndGameSelected));
         
-        // Converter options are indexed from 1, and there is no callback at index 0.
-        menuController.RegisterMenuOptionCallback(MenuType.CoinConverterMenu, 1, new MENU_SELECTION_CALLBACK(OnCoinConverterMenuShieldSelected));
-        menuController.RegisterMenuOptionCallback(MenuType.CoinConverterMenu, 2, new MENU_SELECTION_CALLBACK(OnCoinConverterMenuExploderSelected));
-        menuController.RegisterMenuOptionCallback(MenuType.CoinConverterMenu, 3, new MENU_SELECTION_CALLBACK(OnCoinConverterMenuOkSelected));
-        menuController.RegisterMenuOptionCallback(MenuType.CoinConverterMenu, 4, new MENU_SELECTION_CALLBACK(OnCoinConverterMenuPurchaseCoinSelected));
+        menuController.RegisterMenuOptionCallback(MenuType.CoinConverterMenu, (int)CoinConverterMenuOptions.Shield, new MENU_SELECTION_CALLBACK(OnCoinConverterMenuShieldSelected));
+        menuController.RegisterMenuOptionCallback(MenuType.CoinConverterMenu, (int)CoinConverterMenuOptions.Exploder, new MENU_SELECTION_CALLBACK(OnCoinConverterMenuExploderSelected));
+        menuController.RegisterMenuOptionCallback(MenuType.CoinConverterMenu, (int)CoinConverterMenuOptions.OkButton, new MENU_SELECTION_CALLBACK(OnCoinConverterMenuOkSelected));
+        menuController.RegisterMenuOptionCallback(MenuType.CoinConverterMenu, (int)CoinConverterMenuOptions.PurchaseCoinsButton, new MENU_SELECTION_CALLBACK(OnCoinConverterMenuPurchaseCoinSelected));
 
         CoinConverterMenu coinConverterMenu = menuController.GetMenu(MenuType.CoinConverterMenu) as CoinConverterMenu;
         coinConverterMenu.RegisterInitCallback(new MENU_SELECTION_CALLBACK(UpdateCoinConverterMenu));
         
-        menuController.RegisterMenuOptionCallback(MenuType.PurchaseCoinsMenu, 1, new MENU_SELECTION_CALLBACK(OnPurchaseCoinsMenuCoinBag1Selected));
-        menuController.RegisterMenuOptionCallback(MenuType.PurchaseCoinsMenu, 2, new MENU_SELECTION_CALLBACK(OnPurchaseCoinsMenuCoinBag2Selected));
-        menuController.RegisterMenuOptionCallback(MenuType.PurchaseCoinsMenu, 3, new MENU_SELECTION_CALLBACK(OnPurchaseCoinsMenuCoinBag3Selected));
-        menuController.RegisterMenuOptionCallback(MenuType.PurchaseCoinsMenu, 4, new MENU_SELECTION_CALLBACK(OnPurchaseCoinsMenuCoinBag4Selected));
-        menuController.RegisterMenuOptionCallback(MenuType.PurchaseCoinsMenu, 5, new MENU_SELECTION_CALLBACK(OnPurchaseCoinsMenuOkSelected));
+        menuController.RegisterMenuOptionCallback(MenuType.PurchaseCoinsMenu, (int)PurchaseCoinsMenuOptions.CoinBag1, new MENU_SELECTION_CALLBACK(OnPurchaseCoinsMenuCoinBag1Selected));
+        menuController.RegisterMenuOptionCallback(MenuType.PurchaseCoinsMenu, (int)PurchaseCoinsMenuOptions.CoinBag2, new MENU_SELECTION_CALLBACK(OnPurchaseCoinsMenuCoinBag2Selected));
+        menuController.RegisterMenuOptionCallback(MenuType.PurchaseCoinsMenu, (int)PurchaseCoinsMenuOptions.CoinBag3, new MENU_SELECTION_CALLBACK(OnPurchaseCoinsMenuCoinBag3Selected));
+        menuController.RegisterMenuOptionCallback(MenuType.PurchaseCoinsMenu, (int)PurchaseCoinsMenuOptions.CoinBag4, new MENU_SELECTION_CALLBACK(OnPurchaseCoinsMenuCoinBag4Selected));
+        menuController.RegisterMenuOptionCallback(MenuType.PurchaseCoinsMenu, (int)PurchaseCoinsMenuOptions.OkButton, new MENU_SELECTION_CALLBACK(OnPurchaseCoinsMenuOkSelected));
 
         PurchaseCoinsMenu purchaseCoinsMenu = menuController.GetMenu(MenuType.PurchaseCoinsMenu) as PurchaseCoinsMenu;
         purchaseCoinsMenu.RegisterInitCallback(new MENU_SELECTION_CALLBACK(UpdatePurchaseCoinsMenu));
