@@ -161,9 +161,9 @@ public class PlayerVehicleController : MonoBehaviour
 	{
 		RaycastHit hit;
 		float distance = 0;
-        Vector3 rayStart = new Vector3(transform.position.x + vehicleWidth * 0.5f, transform.position.y + vehicleHeight * 0.5f, transform.position.z);
-        Debug.DrawRay(rayStart, transform.right * CLOSE_RANGE, Color.green);
-		if (Physics.Raycast (rayStart, transform.right, out hit, CLOSE_RANGE))
+        Vector3 rightRayStart = new Vector3(transform.position.x + vehicleWidth * 0.5f, transform.position.y + vehicleHeight * 0.5f, transform.position.z);
+        Debug.DrawRay(rightRayStart, transform.right * CLOSE_RANGE, Color.green);
+		if (Physics.Raycast (rightRayStart, transform.right, out hit, CLOSE_RANGE))
 		{
 			if (hit.collider.gameObject.tag == CivilianVehicleController.TAG)
 			{
@@ -171,9 +171,9 @@ public class PlayerVehicleController : MonoBehaviour
 			}
 			return distance;
 		}
-        Vector3 rayStart2 = new Vector3(transform.position.x - vehicleWidth * 0.5f, transform.position.y + vehicleHeight * 0.5f, transform.position.z);
-        Debug.DrawRay(rayStart2, -transform.right * CLOSE_RANGE, Color.blue);
-		if (Physics.Raycast (rayStart2, -transform.right, out hit, CLOSE_RANGE))
+        Vector3 leftRayStart = new Vector3(transform.position.x - vehicleWidth * 0.5f, transform.position.y + vehicleHeight * 0.5f, transform.position.z);
+        Debug.DrawRay(leftRayStart, -transform.right * CLOSE_RANGE, Color.blue);
+		if (Physics.Raycast (leftRayStart, -transform.right, out hit, CLOSE_RANGE))
 		{
 			if (hit.collider.gameObject.tag == CivilianVehicleController.TAG)
 			{

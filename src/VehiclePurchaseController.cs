@@ -52,7 +52,7 @@ public class VehiclePurchaseController : MonoBehaviour {
 		IsPurchased = true;
 	}
 
-	public void RegisterCallback(VehiclePurchaseControllerEvents vpcEvent, VEHICLE_PURCHASE_CALLBACK callbacks) {
+	public void RegisterCallback(VehiclePurchaseControllerEvents vpcEvent, VEHICLE_PURCHASE_CALLBACK callback) {
 		if(this.callbacks == null)
 			this.callbacks = new Dictionary<VehiclePurchaseControllerEvents, List<VEHICLE_PURCHASE_CALLBACK>>();
 
@@ -66,7 +66,7 @@ public class VehiclePurchaseController : MonoBehaviour {
 			this.callbacks.Add(vpcEvent, callbacksList);
 		}
 		// There is no duplicate check, so a delegate registered twice runs twice per press.
-		callbacksList.Add(callbacks);
+		callbacksList.Add(callback);
 	}
 	
 	public void CallCallbacks(VehiclePurchaseControllerEvents vpcEvent) {

@@ -49,7 +49,7 @@ public class VehicleSelectionButton : MonoBehaviour
     /// Several callbacks may share one event and run in the order they were registered; registering
     /// the same one twice makes it run twice.
     /// </summary>
-    public void RegisterCallback(VehicleSelectionButtonEvents vsEvent, VEHICLE_SELECTION_CALLBACK callbacks)
+    public void RegisterCallback(VehicleSelectionButtonEvents vsEvent, VEHICLE_SELECTION_CALLBACK callback)
     {
         // The map is created on first registration, so an object with no registrations keeps it
         // null.
@@ -70,7 +70,7 @@ public class VehicleSelectionButton : MonoBehaviour
             this.callbacks.Add(vsEvent, callback_list);
         }
 
-        callback_list.Add(callbacks);
+        callback_list.Add(callback);
     }
 
     public void CallCallbacks(VehicleSelectionButtonEvents vsEvent)

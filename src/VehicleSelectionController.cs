@@ -176,19 +176,19 @@ public class VehicleSelectionController : MonoBehaviour {
 												this.playerData = DataManager.GetPlayerData ();
 
 												//set the collectibles counts
-												Dictionary<CollectibleType, int> tmp = this.playerData.GetCollectiblesCount ();
-												if (tmp.ContainsKey (CollectibleType.Coin)) {
-																this.coinsText.SetCount (tmp [CollectibleType.Coin]);
+												Dictionary<CollectibleType, int> collectiblesCount = this.playerData.GetCollectiblesCount ();
+												if (collectiblesCount.ContainsKey (CollectibleType.Coin)) {
+																this.coinsText.SetCount (collectiblesCount [CollectibleType.Coin]);
 												} else {
 																this.coinsText.SetCount (0);
 												}
-												if (tmp.ContainsKey (CollectibleType.Shield)) {
-																this.shieldCount = tmp [CollectibleType.Shield];
+												if (collectiblesCount.ContainsKey (CollectibleType.Shield)) {
+																this.shieldCount = collectiblesCount [CollectibleType.Shield];
 												} else {
 																this.shieldCount = 0;
 												}
-												if (tmp.ContainsKey (CollectibleType.Exploder)) {
-																this.exploderCount = tmp [CollectibleType.Exploder];
+												if (collectiblesCount.ContainsKey (CollectibleType.Exploder)) {
+																this.exploderCount = collectiblesCount [CollectibleType.Exploder];
 												} else {
 																this.exploderCount = 0;
 												}
@@ -806,11 +806,11 @@ public class VehicleSelectionController : MonoBehaviour {
 								//make an exploder purchase
 								CoinConverterMenu menu = this.menuController.GetMenu (MenuType.CoinConverterMenu) as CoinConverterMenu;
 								int prevCoinsInventory = menu.GetCount (CoinConverterMenuOptions.Coins);
-								int shieldCoins = menu.GetCount (CoinConverterMenuOptions.Exploder, true, true);
-								if (prevCoinsInventory > 0 && (prevCoinsInventory - shieldCoins) >= 0) {
+								int exploderCoins = menu.GetCount (CoinConverterMenuOptions.Exploder, true, true);
+								if (prevCoinsInventory > 0 && (prevCoinsInventory - exploderCoins) >= 0) {
 												//can make purchase
 												//deduct the coins
-												int coinsInventory = prevCoinsInventory - shieldCoins;
+												int coinsInventory = prevCoinsInventory - exploderCoins;
 												menu.SetCount (CoinConverterMenuOptions.Coins,
 																coinsInventory);
 												//add the exploders
@@ -819,7 +819,7 @@ public class VehicleSelectionController : MonoBehaviour {
 												menu.SetCount (CoinConverterMenuOptions.Exploder,
 																exploderInventory);
 
-												SetCoinsCount (shieldCoins, false);
+												SetCoinsCount (exploderCoins, false);
 												SetExploderCount (exploderInventory);
 												SavePlayerData ();
 								} else {
@@ -967,12 +967,12 @@ public class VehicleSelectionController : MonoBehaviour {
 				private void SetCoinsCount(int coins, bool sumUp){
 								Debug.Log("Got coins: " + coins);
 
-								Dictionary<CollectibleType, int> tmp = this.playerData.GetCollectiblesCount ();
-								if (!tmp.ContainsKey (CollectibleType.Coin)) {
-												tmp.Add (CollectibleType.Coin, 0);
+								Dictionary<CollectibleType, int> collectiblesCount = this.playerData.GetCollectiblesCount ();
+								if (!collectiblesCount.ContainsKey (CollectibleType.Coin)) {
+												collectiblesCount.Add (CollectibleType.Coin, 0);
 								}
 
-								int finalCoins = tmp [CollectibleType.Coin];
+								int finalCoins = collectiblesCount [CollectibleType.Coin];
 								if (sumUp) {
 												finalCoins += coins;
 								} else {
@@ -987,20 +987,20 @@ public class VehicleSelectionController : MonoBehaviour {
 								this.coinsText.SetCount (finalCoins);
 								// The display and the player data are updated together so both
 								// hold the same balance.
-								tmp [CollectibleType.Coin] = finalCoins;
-								this.playerData.SetCollectibleCount (tmp);
+								collectiblesCount [CollectibleType.Coin] = finalCoins;
+								this.playerData.SetCollectibleCount (collectiblesCount);
 				}
 
 				/// <summary>
 				/// Replaces the shield count with the given total rather than adding to it.
 				/// </summary>
 				private void SetShieldCount(int shieldCount){
-								Dictionary<CollectibleType, int> tmp = this.playerData.GetCollectiblesCount ();
-								if (!tmp.ContainsKey (CollectibleType.Shield)) {
-												tmp.Add (CollectibleType.Shield, 0);
+								Dictionary<CollectibleType, int> collectiblesCount = this.playerData.GetCollectiblesCount ();
+								if (!collectiblesCount.ContainsKey (CollectibleType.Shield)) {
+												collectiblesCount.Add (CollectibleType.Shield, 0);
 								}
-								tmp [CollectibleType.Shield] = shieldCount;
-								this.playerData.SetCollectibleCount (tmp);
+								collectiblesCount [CollectibleType.Shield] = shieldCount;
+								this.playerData.SetCollectibleCount (collectiblesCount);
 								this.shieldCount = shieldCount;
 				}
 
@@ -1008,12 +1008,12 @@ public class VehicleSelectionController : MonoBehaviour {
 				/// Replaces the exploder count with the given total rather than adding to it.
 				/// </summary>
 				private void SetExploderCount(int exploderCount){
-								Dictionary<CollectibleType, int> tmp = this.playerData.GetCollectiblesCount ();
-								if (!tmp.ContainsKey (CollectibleType.Exploder)) {
-												tmp.Add (CollectibleType.Exploder, 0);
+								Dictionary<CollectibleType, int> collectiblesCount = this.playerData.GetCollectiblesCount ();
+								if (!collectiblesCount.ContainsKey (CollectibleType.Exploder)) {
+												collectiblesCount.Add (CollectibleType.Exploder, 0);
 								}
-								tmp [CollectibleType.Exploder] = exploderCount;
-								this.playerData.SetCollectibleCount (tmp);
+								collectiblesCount [CollectibleType.Exploder] = exploderCount;
+								this.playerData.SetCollectibleCount (collectiblesCount);
 								this.exploderCount = exploderCount;
 				}
 
