@@ -201,7 +201,7 @@ public enum PurchaseCoinsMenuOptions{
 	OkButton
 }
 
-public enum SumlaCoins{
+public enum SoomlaCoins{
 	CoinBag1,
 	CoinBag2,
 	CoinBag3,
